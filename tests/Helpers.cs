@@ -13,7 +13,8 @@ static class Helpers
     /// <summary>A private field of the program's object, such as a form's control.</summary>
     public static T Field<T>(object obj, string name)
     {
-        return (T)obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
+        Type type = obj as Type ?? obj.GetType();
+        return (T)type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).GetValue(obj is Type ? null : obj);
     }
 
     /// <summary>Calls a private method of the program's object or class.</summary>
@@ -22,6 +23,47 @@ static class Helpers
         Type type = obj as Type ?? obj.GetType();
         return type.GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
             .Invoke(obj is Type ? null : obj, args);
+    }
+
+    /// <summary>
+    /// Runs open, which shows a modal form; answer then runs on the first visible form of the
+    /// class named formClass, on that form's thread, and must close it. A failed answer closes
+    /// the form and is thrown again once open returns.
+    /// </summary>
+    public static void Modal(string formClass, Action<Form> answer, Action open)
+    {
+        Exception failure = null;
+        Timer timer = new Timer();
+        timer.Interval = 100;
+        timer.Tick += delegate
+        {
+            Form form = Find(formClass);
+            if (form == null) return;
+            timer.Stop();
+            form.Invoke(new MethodInvoker(delegate
+            {
+                try { answer(form); }
+                catch (Exception e) { failure = e; form.DialogResult = DialogResult.Cancel; }
+            }));
+        };
+        timer.Start();
+        try { open(); }
+        finally { timer.Dispose(); }
+        if (failure != null) throw new Exception("answer failed", failure);
+    }
+
+    /// <summary>The first visible open form of the class named formClass, or null.</summary>
+    public static Form Find(string formClass)
+    {
+        foreach (Form form in Application.OpenForms)
+            if (form.GetType().Name == formClass && form.Visible) return form;
+        return null;
+    }
+
+    /// <summary>The text of a message box (Mono's MessageBoxForm).</summary>
+    public static string MessageText(Form box)
+    {
+        return Field<string>(box, "msgbox_text");
     }
 
     /// <summary>The settings file the program reads and writes (the test run's own folder).</summary>

@@ -47,6 +47,10 @@ namespace AutoLogonManaged
                     ProcessWindows();
                     Thread.Sleep(m_nSleepTime);
                 }
+                catch (ThreadAbortException)
+                {
+                    // Mono aborts background threads when the process exits: no message then.
+                }
                 catch (Exception)
                 {
                     DialogResult result = MessageBox.Show(m_resMng.GetString("IDS_UNKNOWN_ERROR_IN_MAIN_THREAD"), "CalneLia AutoLogon", MessageBoxButtons.YesNo, MessageBoxIcon.Hand);
