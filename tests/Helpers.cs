@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using AutoLogonManaged;
 using Xunit;
@@ -26,6 +27,30 @@ static class Helpers
     }
 
     /// <summary>
+    /// The main window as Program.Main builds it, shown or not. Disposing it ends its finder
+    /// thread, so that only one finder runs at a time, as in the program.
+    /// </summary>
+    public static CDlgAutoLogon NewMain(bool show)
+    {
+        CDlgAutoLogon form = new CDlgAutoLogon(false);
+        form.Disposed += delegate { Field<Thread>(form, "m_oMainThread").Abort(); };
+        if (show) form.Show();
+        return form;
+    }
+
+    /// <summary>Pumps this thread's messages until done is true or the time (ms) runs out.</summary>
+    public static bool Pump(Func<bool> done, int milliseconds = 10000)
+    {
+        DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+        while (!done() && DateTime.Now < end)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+        return done();
+    }
+
+    /// <summary>
     /// Runs open, which shows a modal form; answer then runs on the first visible form of the
     /// class named formClass, on that form's thread, and must close it. A failed answer closes
     /// the form and is thrown again once open returns.
@@ -33,7 +58,7 @@ static class Helpers
     public static void Modal(string formClass, Action<Form> answer, Action open)
     {
         Exception failure = null;
-        Timer timer = new Timer();
+        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
         timer.Interval = 100;
         timer.Tick += delegate
         {

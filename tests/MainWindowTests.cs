@@ -8,24 +8,22 @@ using Xunit;
 
 public class MainWindowTests
 {
-    private static string Text(string id)
+    public static string Text(string id)
     {
         return new ResourceManager("AutoLogonManaged.ResourceEN", typeof(CDlgAutoLogon).Assembly).GetString(id);
     }
 
     private static CDlgAutoLogon ShowMain()
     {
-        CDlgAutoLogon form = new CDlgAutoLogon(false);
-        form.Show();
-        return form;
+        return Helpers.NewMain(true);
     }
 
-    private static void Click(Form form, string button)
+    public static void Click(Form form, string button)
     {
         Helpers.Field<Button>(form, button).PerformClick();
     }
 
-    private static void Fill(Form dialog, string destination, string user, string password)
+    public static void Fill(Form dialog, string destination, string user, string password)
     {
         Helpers.Field<ComboBox>(dialog, "m_wndComboBoxDestination").Text = destination;
         Helpers.Field<TextBox>(dialog, "m_wndTextUser").Text = user;

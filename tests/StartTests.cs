@@ -11,7 +11,7 @@ public class StartTests
     {
         Helpers.LoadStored(new CLogonDataDesc("server1", "DOMAIN\\user1", "secret", false, true),
                            new CLogonDataDesc("me@example.com", "me", "pw", true, false));
-        using (CDlgAutoLogon form = new CDlgAutoLogon(false))
+        using (CDlgAutoLogon form = Helpers.NewMain(false))
         {
             ListView list = Helpers.Field<ListView>(form, "m_wndListLogon");
             Assert.Equal(2, list.Items.Count);
