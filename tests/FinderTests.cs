@@ -73,6 +73,16 @@ public class FinderTests
     }
 
     [Fact]
+    public void ATileUserIsNotCarriedOverToTheNextDialog()
+    {
+        using (Start(Server1, new CLogonDataDesc("server2", "user2", "pw2", false, false)))
+        {
+            Assert.Equal("user1|secret", Filled(Host.OpenDialog("tile", "server1", "user1", null)));
+            Assert.Equal("user2|pw2", Filled(Host.OpenDialog("new", "server2", null, null), 3000));
+        }
+    }
+
+    [Fact]
     public void AnUnknownDestinationIsSetUpOnYes()
     {
         using (Start())

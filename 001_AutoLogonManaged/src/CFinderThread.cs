@@ -85,6 +85,7 @@ namespace AutoLogonManaged
                 AutomationElement logonWindow = null;
                 ControlDesc matchedDesc = null;
                 m_taggedWindows.Clear();
+                m_strPrefferedUserName = String.Empty;
                 try
                 {
                     if (String.IsNullOrEmpty(element.Current.Name) || element.Current.Name == "CalneLia AutoLogon")
