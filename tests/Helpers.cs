@@ -14,16 +14,13 @@ static class Helpers
     /// <summary>A private field of the program's object, such as a form's control.</summary>
     public static T Field<T>(object obj, string name)
     {
-        Type type = obj as Type ?? obj.GetType();
-        return (T)type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).GetValue(obj is Type ? null : obj);
+        return (T)obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
     }
 
-    /// <summary>Calls a private method of the program's object or class.</summary>
+    /// <summary>Calls a private method of the program's object.</summary>
     public static object Call(object obj, string name, params object[] args)
     {
-        Type type = obj as Type ?? obj.GetType();
-        return type.GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
-            .Invoke(obj is Type ? null : obj, args);
+        return obj.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(obj, args);
     }
 
     /// <summary>
