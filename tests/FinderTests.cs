@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using AutoLogonManaged;
+using DatabaseSupport;
 using LogonDialogHost;
 using Xunit;
 
@@ -187,6 +190,21 @@ public class FinderTests
             Assert.False(Helpers.Pump(() => dialog.Controls.Find("PasswordEdit", true)[0].Text != "", 1500));
             dialog.Close();
         }
+    }
+
+    [Fact]
+    public void AnEntryWithNoPasswordFieldFillsTheUserAndPressesOk()
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml("<Window caption='Connect to'><Control class='SysCredential'><Control id='1003' tag='UserEdit'/></Control><Control id='1' tag='ok_button'/></Window>");
+        List<ControlDesc> database = CGlobalObjects.Instance.GetDatabase();
+        database.Insert(0, new LoadedControlDesc(doc.DocumentElement));
+        try
+        {
+            using (Start(Server1))
+                Assert.Equal("DOMAIN\\user1|", Filled(Host.OpenDialog("old", "server1", null, null)));
+        }
+        finally { database.RemoveAt(0); }
     }
 
     [Fact]

@@ -23,7 +23,7 @@ namespace AutoLogonManaged
         private static extern bool SetForegroundWindow(IntPtr hWnd);
 
         protected int m_nSleepTime = 100;
-        protected TaggedWindowsContainer m_taggedWindows = new TaggedWindowsContainer();
+        protected Dictionary<string, AutomationElement> m_taggedWindows = new Dictionary<string, AutomationElement>();
         protected DateTime m_timeLastLogon = new DateTime(0L);
         protected int m_timeBadPassCheckTime = 5000;
         protected string m_strPrefferedUserName = "";
@@ -230,7 +230,7 @@ namespace AutoLogonManaged
 
             if (!String.IsNullOrEmpty(desc.Tag()))
             {
-                m_taggedWindows.Add(desc.Tag(), new IntPtr(found.Current.NativeWindowHandle));
+                m_taggedWindows.Add(desc.Tag(), found);
             }
             return true;
         }
@@ -310,9 +310,9 @@ namespace AutoLogonManaged
                 }
             }
 
-            if (m_taggedWindows.FindItem("UserEdit").ToInt32() != 0)
+            if (m_taggedWindows.ContainsKey("UserEdit"))
             {
-                AutomationElement userEdit = AutomationElement.FromHandle(m_taggedWindows.FindItem("UserEdit"));
+                AutomationElement userEdit = m_taggedWindows["UserEdit"];
                 if (userEdit != null)
                 {
                     try
@@ -331,7 +331,7 @@ namespace AutoLogonManaged
                 }
             }
 
-            AutomationElement passwordEdit = AutomationElement.FromHandle(m_taggedWindows.FindItem("PasswordEdit"));
+            AutomationElement passwordEdit = m_taggedWindows.ContainsKey("PasswordEdit") ? m_taggedWindows["PasswordEdit"] : null;
             if (passwordEdit != null)
             {
                 try
@@ -349,7 +349,7 @@ namespace AutoLogonManaged
                 }
             }
 
-            AutomationElement okButton = AutomationElement.FromHandle(m_taggedWindows.FindItem("ok_button"));
+            AutomationElement okButton = m_taggedWindows.ContainsKey("ok_button") ? m_taggedWindows["ok_button"] : null;
             if (okButton != null)
             {
                 try

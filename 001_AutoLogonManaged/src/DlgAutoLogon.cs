@@ -242,6 +242,7 @@ namespace AutoLogonManaged
                     //	reload links
                     CGlobalObjects.Instance.MainFormInstance().ReloadList();
                 }
+                wndDlg.Dispose();
             }
 			catch( Exception ){ MessageBox.Show( "Error while handling 'OnBadPasswordInstanceEvent'." , "CalneLia AutoLogon",			MessageBoxButtons.OK , MessageBoxIcon.Error ); }
         }

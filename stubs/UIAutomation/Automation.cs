@@ -102,12 +102,6 @@ namespace System.Windows.Automation
         private readonly Control m_control;
         private AutomationElement(Control c) { m_control = c; }
 
-        public static AutomationElement FromHandle(IntPtr hwnd)
-        {
-            Control c = Control.FromHandle(hwnd);
-            return c == null ? null : new AutomationElement(c);
-        }
-
         public struct AutomationElementInformation
         {
             private readonly Control m_control;
