@@ -20,10 +20,10 @@ namespace AutoLogonManaged
                 oWF.Process();
                 if (oWF.m_handle != IntPtr.Zero) //-V1051
                 {
-                    const int WS_SHOWNORMAL = 1;
+                    const int SW_SHOWNORMAL = 1;
                     // Value 1 restores a minimized or hidden window before it is brought to the
                     // front.
-                    ShowWindowAsync(oWF.m_handle, WS_SHOWNORMAL);
+                    ShowWindowAsync(oWF.m_handle, SW_SHOWNORMAL);
                     SetForegroundWindow(oWF.m_handle);
                     return;
                 }
