@@ -124,7 +124,7 @@ namespace AutoLogonManaged
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 MessageBox.Show("Error while reading settings from file 'settings.dat'");
             }
